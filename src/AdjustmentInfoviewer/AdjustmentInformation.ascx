@@ -1,0 +1,2 @@
+<%@ Control Language="C#" %>
+<w:GroupArea ID="gaAdjustmentInfo" runat="server" />
