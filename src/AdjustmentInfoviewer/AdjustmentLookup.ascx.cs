@@ -126,7 +126,7 @@ namespace Welririx.Billing
         private const string m_PRIORITYEditBox      = "ebPriority";
         private const string m_ADJUSTMENTTYPEEditBox = "ebAdjustmentType";
         private const string m_ADJUSTMENTDropDownBox = "ddAdjustment";
-        private const string m_ADJUSTMENTSTATUSDropDownBox = "ddStatus";
+        private const string m_ADJUSTMENTSTATUSDropDownBox = "ddAdjustmentStatus";
 
         private const string m_ACCOUNTAdjustment = "ACCOUNT";
         private const string m_LINEITEMAdjustment = "LINEITEM";
