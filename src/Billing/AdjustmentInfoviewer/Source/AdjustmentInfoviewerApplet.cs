@@ -889,7 +889,7 @@ namespace Welririx.Billing
 
             if (l_cAdjustment != null)
             {
-                l_cResult += CallChildApplet(ADJUSTMENT_INFOVIEWER_MONIKER, null, l_cAdjustment.ParentAdjustment.AdjustmentKey);
+                l_cResult += CallChildApplet(ADJUSTMENT_INFOVIEWER_MONIKER, new EventDelegate(OnChildAdjustmentClose), l_cAdjustment.ParentAdjustment.AdjustmentKey);
             }
             else
             {
