@@ -32,46 +32,46 @@ namespace Welririx.Billing
         public int AccountKey { get { return Key; } }
     }
 
+    /// <summary>A row with a code and a description: the base of line item setups, reasons and priorities.</summary>
+    public abstract class CodedComponent : BusinessComponent
+    {
+        /// <summary>Initializes a row of a table, not loaded yet.</summary>
+        protected CodedComponent(string p_sTable) : base(p_sTable)
+        {
+        }
+
+        /// <summary>Gets the code.</summary>
+        public string Code { get { return Converter.CastToString(this["Code"]); } }
+
+        /// <summary>Gets the description.</summary>
+        public string Description { get { return Converter.CastToString(this["Description"]); } }
+    }
+
     /// <summary>A line item setup, such as an adjustment type: a row of the LineItemSetup table.</summary>
-    public class LineItemSetup : BusinessComponent
+    public class LineItemSetup : CodedComponent
     {
         /// <summary>Initializes a line item setup, not loaded yet.</summary>
         public LineItemSetup() : base("LineItemSetup")
         {
         }
-
-        /// <summary>Gets the code.</summary>
-        public string Code { get { return Converter.CastToString(this["Code"]); } }
-
-        /// <summary>Gets the description.</summary>
-        public string Description { get { return Converter.CastToString(this["Description"]); } }
     }
 
     /// <summary>A reason for an adjustment: a row of the Reason table.</summary>
-    public class Reason : BusinessComponent
+    public class Reason : CodedComponent
     {
         /// <summary>Initializes a reason, not loaded yet.</summary>
         public Reason() : base("Reason")
         {
         }
-
-        /// <summary>Gets the code.</summary>
-        public string Code { get { return Converter.CastToString(this["Code"]); } }
-
-        /// <summary>Gets the description.</summary>
-        public string Description { get { return Converter.CastToString(this["Description"]); } }
     }
 
     /// <summary>A priority: a row of the Priority table.</summary>
-    public class Priority : BusinessComponent
+    public class Priority : CodedComponent
     {
         /// <summary>Initializes a priority, not loaded yet.</summary>
         public Priority() : base("Priority")
         {
         }
-
-        /// <summary>Gets the code.</summary>
-        public string Code { get { return Converter.CastToString(this["Code"]); } }
     }
 
     /// <summary>A user of Billing: a row of the User table.</summary>

@@ -63,7 +63,7 @@ namespace Welririx.UI.Web
     /// <summary>The base of every applet: created by its moniker, it opens its window and answers the user's events.</summary>
     public abstract class Applet : VisualApplet
     {
-        private readonly Dictionary<string, object> m_dicState = new Dictionary<string, object>();
+        private readonly ComponentList m_cState = new ComponentList();
         private string m_sWindowUrl;
         private Applet m_cCaller;
         private EventDelegate m_evtOnClose;
@@ -126,7 +126,7 @@ namespace Welririx.UI.Web
         public Result RaiseEvent(string p_sSourceID, string p_sEvent)
         {
             VContext.SourceID = p_sSourceID;
-            return (Result)GetType().GetMethod(p_sEvent).Invoke(this, new object[GetType().GetMethod(p_sEvent).GetParameters().Length]);
+            return (Result)GetType().GetMethod(p_sEvent).Invoke(this, null);
         }
 
         /// <summary>Closes the window and hands the arguments to the caller's close delegate.</summary>
@@ -239,21 +239,19 @@ namespace Welririx.UI.Web
         /// <summary>Keeps a value in the applet's state.</summary>
         protected void SaveStateValue(string p_sKey, object p_objValue)
         {
-            m_dicState[p_sKey] = p_objValue;
+            m_cState.Add(p_objValue, p_sKey);
         }
 
         /// <summary>Reads a value from the applet's state.</summary>
         protected object GetStateValue(string p_sKey)
         {
-            object l_objValue;
-            m_dicState.TryGetValue(p_sKey, out l_objValue);
-            return l_objValue;
+            return m_cState.GetByID(p_sKey);
         }
 
         /// <summary>Removes a value from the applet's state.</summary>
         protected void ClearStateValue(string p_sKey)
         {
-            m_dicState.Remove(p_sKey);
+            m_cState.Remove(p_sKey);
         }
 
         /// <summary>Reads a local string of the applet's view.</summary>
@@ -318,22 +316,20 @@ namespace Welririx.UI.Web
         }
     }
 
-    /// <summary>The named business components of an applet.</summary>
-    public class ComponentList
+    /// <summary>Named values: an applet's business components, or its state.</summary>
+    public class ComponentList : Dictionary<string, object>
     {
-        private readonly Dictionary<string, object> m_dicComponents = new Dictionary<string, object>();
-
         /// <summary>Adds a component under an ID.</summary>
         public void Add(object p_objComponent, string p_sID)
         {
-            m_dicComponents[p_sID] = p_objComponent;
+            this[p_sID] = p_objComponent;
         }
 
-        /// <summary>Gets a component by its ID.</summary>
+        /// <summary>Gets a component by its ID, or null.</summary>
         public object GetByID(string p_sID)
         {
             object l_objComponent;
-            m_dicComponents.TryGetValue(p_sID, out l_objComponent);
+            TryGetValue(p_sID, out l_objComponent);
             return l_objComponent;
         }
     }
