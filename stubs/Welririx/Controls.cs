@@ -64,7 +64,6 @@ namespace Welririx.UI.Web.Controls
     public class DropDownBox : WebControl
     {
         /// <summary>Gets the items.</summary>
-        [PersistenceMode(PersistenceMode.InnerDefaultProperty)]
         public List<DropDownItem> Items { get; } = new List<DropDownItem>();
 
         /// <summary>Gets or sets the selected value.</summary>

@@ -151,7 +151,7 @@ namespace Welririx.Core.Business
         /// <summary>Initializes a user granted the listed securable items.</summary>
         public User(string p_sGrantedItems)
         {
-            m_iGrantedItems = (p_sGrantedItems ?? "").Split(',').Select(Converter.CastToInt).ToArray();
+            m_iGrantedItems = p_sGrantedItems.Split(',').Select(Converter.CastToInt).ToArray();
         }
 
         /// <summary>Tells whether the user is granted a securable item.</summary>
