@@ -107,6 +107,7 @@ namespace Welririx.Billing.Tests
                 Assert.Equal("ADJUSTMENT #4", ((GroupArea)l_cViewer.FindControl("gaAdjustmentInfo")).Title);
                 Assert.Equal(new[] { "$9.00 debit on line item INV9", "Adjusted by Ben on ", "$9.00 refunded on ", "Pending approval by Level one" }, Lines(l_cViewer));
                 Assert.Equal(new[] { "Submitted Ben pls" }, History(l_cViewer));
+                Assert.NotNull(l_cViewer.FindControl("ttRefund").NamingContainer.FindControl("lblRefund2"));
                 Assert.Equal(new[] { "tPageAdjustmentTransactions show", "tPagePackagedAdjustments hide" }, Commands(l_cViewer));
                 Applet l_cDenied;
                 Assert.True(Applet.Open(new User("34400"), out l_cDenied, m_INFOVIEWER, 4).IsSuccess);

@@ -799,14 +799,16 @@ namespace Welririx.Billing
                     if (l_cResult.IsSuccess)
                     {
                         p_objDynamicGui.SetParent("ttRefund");
+                        int l_iRefund = 0;
 
                         foreach (IRefundItem l_ciRefundItem in p_objAdjustment.RefundItems)
                         {
+                            l_iRefund++;
                             l_sbAmount.Remove(0, l_sbAmount.Length);
                             l_sbAmount.Append(l_ciRefundItem.Amount.ToString("C"));
                             l_sbAmount.Append(Strings.LoadLocalString("REFUNDDynamicCaption", this, Converter.CastToString(l_ciRefundItem.Refund.RefundedDateTime)));
 
-                            l_cResult += p_objDynamicGui.AddLabel("lblRefund", l_sbAmount.ToString());
+                            l_cResult += p_objDynamicGui.AddLabel("lblRefund" + l_iRefund.ToString(), l_sbAmount.ToString());
                         }
                     }
                 }
