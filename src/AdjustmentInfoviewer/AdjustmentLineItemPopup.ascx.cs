@@ -110,7 +110,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result((object)this, (long)0, ResultSeverity.Error, "NULL objLineItemKey in InitialLoad().");
+                res += new Result(this, ResultCodesApplet.NULLObject, ResultSeverity.Error, "NULL objLineItemKey in InitialLoad().");
             }
             if (res.IsSuccess)
             {

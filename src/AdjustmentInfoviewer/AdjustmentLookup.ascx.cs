@@ -248,7 +248,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, (long)0, ResultSeverity.Error,
+                res += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error,
                     "Unable to find control in PerformSearch().");
             }
 
@@ -266,7 +266,7 @@ namespace Welririx.Billing
                 }
                 else
                 {
-                    res += new Result(this, (long)0, ResultSeverity.Error,
+                    res += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error,
                         "Unable to find control in PerformSearch().");
                 }
             }
@@ -297,7 +297,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, (long)0, ResultSeverity.Error,
+                res += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error,
                     "Unable to find control in OnClickAccountPopup().");
             }
             return res;
@@ -334,7 +334,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, (long)0, ResultSeverity.Error,
+                res += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error,
                     "Unable to find control in OnClickLineItemPopup().");
             }
             return res;
@@ -371,7 +371,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, (long)0, ResultSeverity.Error,
+                res += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error,
                     "Unable to find control in OnClickAdjustmentTypePopup().");
             }
             return res;
@@ -419,7 +419,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, (long)0, ResultSeverity.Error,
+                res += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error,
                     "Navigation Bar not found in SetNavBarButtonsOnLoad().");
             }
             return res;
@@ -440,7 +440,7 @@ namespace Welririx.Billing
             }
             else
             {
-                res += new Result(this, (long)0, ResultSeverity.Error,
+                res += new Result(this, ResultCodesApplet.CONTROLNotFound, ResultSeverity.Error,
                     "Unable to find control in PopulateDropDowns().");
             }
 
