@@ -215,7 +215,7 @@ namespace Welririx.Billing
                 else
                 {
                     l_cResult += new Result(this,
-                                            (Int64)ResultCodesApplet.NULLComponent,
+                                            ResultCodesApplet.NULLComponent,
                                             ResultSeverity.Error,
                                             "NULL Adjustment object in COMPLIST in InitView().");
                 }
@@ -224,7 +224,7 @@ namespace Welririx.Billing
                     l_cResult += InitInfoViewer(p_iAdjustmentKey, m_ADJUSTMENT);
 
                 if (l_cResult.IsSuccess)
-                    l_cResult += OpenWindow(((VisualApplet)this).PageUrl, WIDTH, HEIGHT);
+                    l_cResult += OpenWindow(PageUrl, WIDTH, HEIGHT);
             }
             return l_cResult;
         }
@@ -251,7 +251,7 @@ namespace Welririx.Billing
             else
             {
                 l_cResult += new Result(this,
-                                        (Int64)ResultCodesApplet.NULLComponent,
+                                        ResultCodesApplet.NULLComponent,
                                         ResultSeverity.Error,
                                         "NULL Adjustment object in COMPLIST in InitialLoad().");
             }
@@ -289,7 +289,7 @@ namespace Welririx.Billing
             else
             {
                 l_cResult += new Result(this,
-                                        (Int64)ResultCodesApplet.NULLObject,
+                                        ResultCodesApplet.NULLObject,
                                         ResultSeverity.Error,
                                         "NULL p_objAdjustmentKey in InfoNextButtonClicked().");
             }
@@ -323,7 +323,7 @@ namespace Welririx.Billing
             else
             {
                 l_cResult += new Result(this,
-                                        (Int64)ResultCodesApplet.NULLObject,
+                                        ResultCodesApplet.NULLObject,
                                         ResultSeverity.Error,
                                         "NULL p_objAdjustmentKey in InfoPreviousButtonClicked().");
             }
@@ -347,7 +347,7 @@ namespace Welririx.Billing
 
             if (l_cResult.IsSuccess)
             {
-                IAdjustment l_cAdjustment = CompList.GetByID("Adjustment") as IAdjustment;
+                IAdjustment l_cAdjustment = CompList.GetByID(m_ADJUSTMENT) as IAdjustment;
 
                 if (l_cAdjustment != null)
                 {
@@ -356,7 +356,7 @@ namespace Welririx.Billing
                 else
                 {
                     l_cResult += new Result(this,
-                                            (Int64)ResultCodesApplet.NULLComponent,
+                                            ResultCodesApplet.NULLComponent,
                                             ResultSeverity.Error,
                                             "NULL Adjustment object in COMPLIST in OnClickApprovalHistoryTab().");
                 }
@@ -473,9 +473,7 @@ namespace Welririx.Billing
         {
             Result l_cResult = Result.Success;
 
-            ApprovalStatus status = approval.Status;
-
-            switch (status)
+            switch (approval.Status)
             {
                 case ApprovalStatus.Approved:
                     p_dtAdjustmentApproval.Rows.Add(
@@ -572,7 +570,7 @@ namespace Welririx.Billing
             else
             {
                 l_cResult += new Result(this,
-                                        (Int64)ResultCodesApplet.NULLComponent,
+                                        ResultCodesApplet.NULLComponent,
                                         ResultSeverity.Error,
                                         "NULL Adjustment object in COMPLIST in RenderAdjustmentInfoviewerPage().");
             }
@@ -611,7 +609,7 @@ namespace Welririx.Billing
                 else
                 {
                     l_cResult += new Result(this,
-                                            (Int64)ResultCodesApplet.NULLComponent,
+                                            ResultCodesApplet.NULLComponent,
                                             ResultSeverity.Error,
                                             "DynamicGUI object is NULL in RenderAdjustmentDynamicControls().");
                 }
@@ -619,7 +617,7 @@ namespace Welririx.Billing
             else
             {
                 l_cResult += new Result(this,
-                                        (Int64)ResultCodesApplet.NOTFOUNDControl,
+                                        ResultCodesApplet.NOTFOUNDControl,
                                         ResultSeverity.Error,
                                         "Parent GroupArea cannot be found in RenderAdjustmentDynamicControls().");
             }
@@ -896,7 +894,7 @@ namespace Welririx.Billing
             else
             {
                 l_cResult += new Result(this,
-                                        (Int64)ResultCodesApplet.NULLObject,
+                                        ResultCodesApplet.NULLObject,
                                         ResultSeverity.Error,
                                         "NULL Adjustment object in COMPLIST in OnClickChildAdjustment().");
             }
