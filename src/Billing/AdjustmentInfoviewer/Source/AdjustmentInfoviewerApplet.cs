@@ -905,9 +905,9 @@ namespace Welririx.Billing
         /// <summary>
         /// Called When returning from a child applet , this method redraws the screen .
         /// </summary>
-        /// <param name="p_objDispute">Arguments passed back from the child applet.</param>
+        /// <param name="p_objArgs">Arguments passed back from the child applet.</param>
         /// <returns>Return code from function.</returns>
-        public Result OnChildAdjustmentClose(params object[] p_objDispute)
+        public Result OnChildAdjustmentClose(params object[] p_objArgs)
         {
             return RenderAdjustmentInfoViewerPage();
         }
